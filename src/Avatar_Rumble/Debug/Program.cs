@@ -1,0 +1,17 @@
+using System;
+
+namespace Avatar_Rumble_2
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main(string[] args)
+        {
+            using (Game1 game = new Game1())
+                game.Run();
+        }
+    }
+}
