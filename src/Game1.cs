@@ -175,7 +175,7 @@ namespace Avatar_Rumble_2
 
             //transition
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.LinearWrap, DepthStencilState.Default, RasterizerState.CullCounterClockwise);
-            spriteBatch.Draw(EmptyTexture, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, fadeAlpha));
+            spriteBatch.Draw(EmptyTexture, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (int)fadeAlpha));
             spriteBatch.End();
 
             base.Draw(gameTime);
