@@ -18,6 +18,8 @@ namespace Avatar_Rumble_2
         private Texture2D energyBallTexture;
         private CollisionSphere_Player leftHand;
         private CollisionSphere_Player rightHand;
+        private List<float> bodyMultipliers = new List<float>();
+        private List<float> prevRot = new List<float>();
 
         #endregion
 
@@ -98,7 +100,7 @@ namespace Avatar_Rumble_2
 
         protected override void loadAnimationContent()
         {
-            customAnimations = new IAvatarAnimation[(int)AnimationType.Num_Animations];
+            customAnimations = new IAvatarAnimation[(int)AnimationType.Defeat + 1];
 
             // Sets up the bones for transuition animations
             bonesWorldSpace = new List<Matrix>(AvatarRenderer.BoneCount);
@@ -113,12 +115,12 @@ namespace Avatar_Rumble_2
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/Walk");
-            customAnimations[(int)AnimationType.Run] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Walk] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/Run");
-            customAnimations[(int)AnimationType.Dash] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Run] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
@@ -128,7 +130,7 @@ namespace Avatar_Rumble_2
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/MidAir");
-            customAnimations[(int)AnimationType.Airborne] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.MidAir] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
@@ -143,27 +145,27 @@ namespace Avatar_Rumble_2
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/FallHelpless");
-            customAnimations[(int)AnimationType.Fall_Helpless] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.FallHelpless] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/Land");
-            customAnimations[(int)AnimationType.LandLight] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Land] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/HurtOne");
-            customAnimations[(int)AnimationType.Hurt_Light] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Hurt1] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/HurtTwo");
-            customAnimations[(int)AnimationType.Hurt_Heavy] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Hurt2] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/Flying");
-            customAnimations[(int)AnimationType.Hurt_Knockback] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Flying] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
@@ -198,7 +200,7 @@ namespace Avatar_Rumble_2
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/FSmash");
-            customAnimations[(int)AnimationType.Attack_Smash_F] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Attack_FSmash] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
@@ -208,7 +210,7 @@ namespace Avatar_Rumble_2
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/USmash");
-            customAnimations[(int)AnimationType.Attack_Smash_U] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Attack_USmash] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
@@ -218,7 +220,7 @@ namespace Avatar_Rumble_2
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/DSmash");
-            customAnimations[(int)AnimationType.Attack_Smash_D] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Attack_DSmash] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
@@ -248,32 +250,32 @@ namespace Avatar_Rumble_2
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/GroundDodge");
-            customAnimations[(int)AnimationType.Attack_GroundDodge] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.GroundDodge] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/AirDodge");
-            customAnimations[(int)AnimationType.Attack_AirDodge] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.AirDodge] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/Bored");
-            customAnimations[(int)AnimationType.Taunt_1] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Bored] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/Taunt");
-            customAnimations[(int)AnimationType.Taunt_2] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Taunt] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/Victory");
-            customAnimations[(int)AnimationType.Taunt_Victory] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Victory] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
             animationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>(@"Players/Avatar_Ki/Defeat");
-            customAnimations[(int)AnimationType.Taunt_Defeat] = new CustomAvatarAnimation.
+            customAnimations[(int)AnimationType.Defeat] = new CustomAvatarAnimation.
                 CustomAvatarAnimationPlayer(animationData.Name, animationData.Length,
                     animationData.Keyframes, animationData.ExpressionKeyframes);
 
@@ -356,6 +358,17 @@ namespace Avatar_Rumble_2
         #region Heleper Methods
 
         /// <summary>
+        /// Starts the given animation, advances it by the given ticks and poses the avatar with it
+        /// </summary>
+        private void LoadAndDrawAnimation(AnimationType animation, long ticks)
+        {
+            currentAnimation = animation;
+            customAnimations[(int)animation].CurrentPosition = TimeSpan.Zero;
+            customAnimations[(int)animation].Update(new TimeSpan(ticks), false);
+            currentBoneTransforms = customAnimations[(int)animation].BoneTransforms;
+        }
+
+        /// <summary>
         /// Adds a left attack to the player (both normal and energy ball)
         /// </summary>
         /// <param name="startFrame"></param>
@@ -378,7 +391,7 @@ namespace Avatar_Rumble_2
                 knockback * THUMBSTICK_THRESSHOLD_RUN,
                 launchVector,
                 hitLagInFrames,
-                attackID
+                attackID, AttackSphereType.Normal
                 );
 
             //Energy Attack
@@ -420,7 +433,7 @@ namespace Avatar_Rumble_2
                 knockback * THUMBSTICK_THRESSHOLD_RUN,
                 launchVector,
                 hitLagInFrames,
-                attackID
+                attackID, AttackSphereType.Normal
                 );
 
             //Energy Attack
@@ -462,7 +475,7 @@ namespace Avatar_Rumble_2
                 knockback * THUMBSTICK_THRESSHOLD_RUN,
                 launchVector,
                 hitLagInFrames,
-                attackID
+                attackID, AttackSphereType.Normal
                 );
 
             //Energy Attack
@@ -504,7 +517,7 @@ namespace Avatar_Rumble_2
                 knockback * THUMBSTICK_THRESSHOLD_RUN,
                 launchVector,
                 hitLagInFrames,
-                attackID
+                attackID, AttackSphereType.Normal
                 );
 
             //Energy Attack
@@ -941,10 +954,10 @@ namespace Avatar_Rumble_2
         {
             base.taunt();
 
-            AddDelayedAction(32, "energyBlast");
-            AddDelayedAction(38, "energyBlast");
-            AddDelayedAction(44, "energyBlast");
-            AddDelayedAction(50, "energyBlast");
+            AddDelayedAction(32, "energyBlast", null);
+            AddDelayedAction(38, "energyBlast", null);
+            AddDelayedAction(44, "energyBlast", null);
+            AddDelayedAction(50, "energyBlast", null);
         }
 
         #endregion

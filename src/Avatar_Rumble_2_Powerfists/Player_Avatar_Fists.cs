@@ -75,7 +75,7 @@ namespace Avatar_Rumble_2 {
 
             customAnimations = new IAvatarAnimation[34];
 
-            bonesWorldSpace.Clear();
+            bonesWorldSpace = new System.Collections.Generic.List<Matrix>(71);
             for (int i = 0; i < 71; i++)
                 bonesWorldSpace.Add(Matrix.Identity);
 

@@ -130,9 +130,9 @@ namespace Avatar_Rumble_2
             tempCustomAnimData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimationData>("Players/Avatar_Hammer/Land");
             customAnimations[(int)AnimationType.Land] = new CustomAvatarAnimationPlayer(tempCustomAnimData.Name, tempCustomAnimData.Length, tempCustomAnimData.Keyframes, tempCustomAnimData.ExpressionKeyframes);
             tempCustomAnimData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimationData>("Players/Avatar_Hammer/HurtOne");
-            customAnimations[(int)AnimationType.HurtOne] = new CustomAvatarAnimationPlayer(tempCustomAnimData.Name, tempCustomAnimData.Length, tempCustomAnimData.Keyframes, tempCustomAnimData.ExpressionKeyframes);
+            customAnimations[(int)AnimationType.Hurt1] = new CustomAvatarAnimationPlayer(tempCustomAnimData.Name, tempCustomAnimData.Length, tempCustomAnimData.Keyframes, tempCustomAnimData.ExpressionKeyframes);
             tempCustomAnimData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimationData>("Players/Avatar_Hammer/HurtTwo");
-            customAnimations[(int)AnimationType.HurtTwo] = new CustomAvatarAnimationPlayer(tempCustomAnimData.Name, tempCustomAnimData.Length, tempCustomAnimData.Keyframes, tempCustomAnimData.ExpressionKeyframes);
+            customAnimations[(int)AnimationType.Hurt2] = new CustomAvatarAnimationPlayer(tempCustomAnimData.Name, tempCustomAnimData.Length, tempCustomAnimData.Keyframes, tempCustomAnimData.ExpressionKeyframes);
             tempCustomAnimData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimationData>("Players/Avatar_Hammer/Flying");
             customAnimations[(int)AnimationType.Flying] = new CustomAvatarAnimationPlayer(tempCustomAnimData.Name, tempCustomAnimData.Length, tempCustomAnimData.Keyframes, tempCustomAnimData.ExpressionKeyframes);
             tempCustomAnimData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimationData>("Players/Avatar_Hammer/Tumble");
@@ -465,9 +465,12 @@ namespace Avatar_Rumble_2
         {
             base.taunt();
 
-            AddDelayedAction(40, "impact_2low");
-            AddDelayedAction(55, "impact_2low");
+            AddDelayedAction(40, "impact_2low", null);
+            AddDelayedAction(55, "impact_2low", null);
         }
         #endregion
     }
+
+    // Avatar bone indices (as CollisionSphere numbers them) that props are drawn on; AttackLeft is PropLeft
+    public enum PlayerBones { AttackLeft = 41 }
 }

@@ -26,7 +26,7 @@ namespace Avatar_Rumble_2
         //>PROPERTIES
         //==========
         //>Music
-        protected string music = "Silence";
+        protected string music = "Music_Silence";
 
         //>Player Spawn Locations
         protected List<Vector2> spawnLocations = new List<Vector2>(4);

@@ -93,7 +93,7 @@ namespace Avatar_Rumble_2{
 		protected override void loadAnimationContent()
 		{
 			//Create an empty animation array, size based on the amount of animation types that exist.
-			customAnimations = new Microsoft.Xna.Framework.GamerServices.IAvatarAnimation[(int)AnimationType.AmountOfTypes];
+			customAnimations = new Microsoft.Xna.Framework.GamerServices.IAvatarAnimation[(int)AnimationType.Defeat + 1];
 
 			//Create a rest position for each bone.
 			//The bones count is assumed to be the same, regardless of gender/size
@@ -157,11 +157,11 @@ namespace Avatar_Rumble_2{
 			// Get Hurt
 
 			newAnimationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Sword/HurtOne");
-			customAnimations[(int)AnimationType.HurtOne] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
+			customAnimations[(int)AnimationType.Hurt1] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
 				( newAnimationData.Name, newAnimationData.Length, newAnimationData.Keyframes, newAnimationData.ExpressionKeyframes );
 
 			newAnimationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Sword/HurtTwo");
-			customAnimations[(int)AnimationType.HurtTwo] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
+			customAnimations[(int)AnimationType.Hurt2] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
 				( newAnimationData.Name, newAnimationData.Length, newAnimationData.Keyframes, newAnimationData.ExpressionKeyframes );
 
 			//=================================================
@@ -187,13 +187,13 @@ namespace Avatar_Rumble_2{
 				( newAnimationData.Name, newAnimationData.Length, newAnimationData.Keyframes, newAnimationData.ExpressionKeyframes );
 
 			newAnimationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Sword/JabThree");
-			customAnimations[(int)AnimationType.Attack_JabThree] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
+			customAnimations[(int)AnimationType.Attack_Jab3] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
 				( newAnimationData.Name, newAnimationData.Length, newAnimationData.Keyframes, newAnimationData.ExpressionKeyframes );
 			
 			//=================================================
 
 			newAnimationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Sword/DashA");
-			customAnimations[(int)AnimationType.Attack_DashA] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
+			customAnimations[(int)AnimationType.Attack_Dash] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
 				( newAnimationData.Name, newAnimationData.Length, newAnimationData.Keyframes, newAnimationData.ExpressionKeyframes );
 			
 			//=================================================
@@ -249,30 +249,30 @@ namespace Avatar_Rumble_2{
 			//Dodge
 			
 			newAnimationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Sword/GroundDodge");
-			customAnimations[(int)AnimationType.Attack_GroundDodge] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
+			customAnimations[(int)AnimationType.GroundDodge] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
 				( newAnimationData.Name, newAnimationData.Length, newAnimationData.Keyframes, newAnimationData.ExpressionKeyframes );
 
 			newAnimationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Sword/AirDodge");
-			customAnimations[(int)AnimationType.Attack_AirDodge] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
+			customAnimations[(int)AnimationType.AirDodge] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
 				( newAnimationData.Name, newAnimationData.Length, newAnimationData.Keyframes, newAnimationData.ExpressionKeyframes );
 
 			//=================================================
 			// Misc
 
 			newAnimationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Sword/Bored");
-			customAnimations[(int)AnimationType.MiscOne] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
+			customAnimations[(int)AnimationType.Bored] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
 				( newAnimationData.Name, newAnimationData.Length, newAnimationData.Keyframes, newAnimationData.ExpressionKeyframes );
 
 			newAnimationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Sword/Taunt");
-			customAnimations[(int)AnimationType.MiscTwo] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
+			customAnimations[(int)AnimationType.Taunt] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
 				( newAnimationData.Name, newAnimationData.Length, newAnimationData.Keyframes, newAnimationData.ExpressionKeyframes );
 			
 			newAnimationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Sword/Victory");
-			customAnimations[(int)AnimationType.MiscThree] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
+			customAnimations[(int)AnimationType.Victory] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
 				( newAnimationData.Name, newAnimationData.Length, newAnimationData.Keyframes, newAnimationData.ExpressionKeyframes );
 			
 			newAnimationData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Sword/Defeat");
-			customAnimations[(int)AnimationType.MiscFour] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
+			customAnimations[(int)AnimationType.Defeat] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer
 				( newAnimationData.Name, newAnimationData.Length, newAnimationData.Keyframes, newAnimationData.ExpressionKeyframes );
 			
 			//=================================================
