@@ -187,8 +187,14 @@ namespace AvatarRumble2.Tests
 
         public void Hold(int button, bool down)
         {
-            host.Run(() => SDL_JoystickSetVirtualButton(handle, button, (byte)(down ? 1 : 0)));
+            Set(button, down);
             host.WaitFrames(3);
+        }
+
+        /// <summary>Sets a button without waiting for the game to see it.</summary>
+        public void Set(int button, bool down)
+        {
+            host.Run(() => SDL_JoystickSetVirtualButton(handle, button, (byte)(down ? 1 : 0)));
         }
 
         /// <summary>Presses and releases a button, a few frames each, as a player taps it.</summary>
