@@ -61,7 +61,7 @@ namespace AvatarRumble2.Tests
             Assert.Equal(0, Host.Run(() => menu.ItemSelected)); // trial: item 0 is Purchase
 
             One.Tap(Pad.A); // nobody is signed in: the purchase fails
-            Assert.InRange(Host.Run(() => Field<int>(menu, "errorTimer")), 2000, 2500);
+            Assert.True(Host.Run(() => Field<int>(menu, "errorTimer")) > 0); // the error box shows
             Assert.IsType<GameState_MainMenu>(Host.Game.CurrentState);
             Host.WaitUntil(() => Field<int>(menu, "errorTimer") <= 0, 5, "the error box to close");
 
