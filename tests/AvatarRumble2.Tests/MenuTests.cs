@@ -174,7 +174,6 @@ namespace AvatarRumble2.Tests
             finally
             {
                 Host.Run(() => Guide.SetTrialModeForTests(true));
-                three.Tap(Pad.DPadDown, 4);
             }
 
             two.Tap(Pad.A);
@@ -197,6 +196,8 @@ namespace AvatarRumble2.Tests
 
             One.Tap(Pad.B);
             Host.WaitForState<GameState_CharacterSelect>();
+            // coming back puts every pad's cursor on the fighters again (pad three was left on the options)
+            Assert.Equal(new[] { 4, 4, 4, 4 }, Field<System.Collections.Generic.List<int>>(GameState_CharacterSelect.GetInstance(), "itemSelectedY"));
             One.Tap(Pad.A);
             Host.WaitForState<GameState_LevelSelect>();
 

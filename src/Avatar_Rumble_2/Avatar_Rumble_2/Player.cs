@@ -230,9 +230,9 @@ namespace Avatar_Rumble_2 {
 
                 // attempt to die (if in danger zone)
                 if (this.center.X < Game1.CurrentArena.BlastLine_MinX) die(new Vector2(1, 0));
-                if (this.center.X > Game1.CurrentArena.BlastLine_MaxX) die(new Vector2(-1, 0));
-                if (this.center.Y < Game1.CurrentArena.BlastLine_MinY) die(new Vector2(0, 1));
-                if (this.center.Y > Game1.CurrentArena.BlastLine_MaxY) die(new Vector2(0, -1));
+                else if (this.center.X > Game1.CurrentArena.BlastLine_MaxX) die(new Vector2(-1, 0));
+                else if (this.center.Y < Game1.CurrentArena.BlastLine_MinY) die(new Vector2(0, 1));
+                else if (this.center.Y > Game1.CurrentArena.BlastLine_MaxY) die(new Vector2(0, -1));
 
                 // update previous frame's onGround with this frame's value to allow for checking next cycle
                 this.previousOnGround = this.onGround; // AFTER ALL CHANGES... otherwise first cycle will not count

@@ -89,7 +89,7 @@ namespace Avatar_Rumble_2 {
             }
         }
         public override void Reset() {
-            for (int index = 0; index < 4; index++) itemSelectedY.Add(4);
+            for (int index = 0; index < 4; index++) itemSelectedY[index] = 4;
 
             camera.Update(new Vector3(0, 0, 100), new Vector3(0, 0, 0), new GameTime());
             MIRIZO3DRenderHelper.Update(camera.NormalizedForward, camera.ViewMatrix * camera.ProjectionMatrix);
