@@ -31,20 +31,6 @@ namespace AvatarRumble2.Tests
         /// <summary>Fighter i (game thread only).</summary>
         private static Player Fighter(int i) { return Game1.Instance.PlayerList[i]; }
 
-        private static T Peek<T>(Func<T> f) { return Host.Run(f); }
-
-        /// <summary>A private field of the game, for the few things it keeps to itself (menu cursors, the lives
-        /// option, rumble timers, where Plucky Space puts its spiked ball).</summary>
-        private static FieldInfo GameField(object owner, string name)
-        {
-            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
-        }
-
-        private static T GameFieldValue<T>(object owner, string name)
-        {
-            return (T)GameField(owner, name).GetValue(owner);
-        }
-
         #region getting to a match
 
         /// <summary>Lets go of what a failed test may have left held (A, the left stick).</summary>
@@ -52,7 +38,7 @@ namespace AvatarRumble2.Tests
         {
             foreach (Pad pad in new[] { PadKi, PadSword })
             {
-                GamePadState state = Peek(() => GamePad.GetState(pad.Index));
+                GamePadState state = Host.Run(() => GamePad.GetState(pad.Index));
                 if (state.Buttons.A == ButtonState.Pressed)
                     pad.Hold(Pad.A, false);
                 if (state.ThumbSticks.Left != Vector2.Zero)
@@ -68,10 +54,10 @@ namespace AvatarRumble2.Tests
             Host.WaitForState<GameState_CharacterSelect>();
             for (int i = 0; i < 4; i++)
             {
-                if (Peek(() => Fighter(i) != null))
+                if (Host.Run(() => Fighter(i) != null))
                     Pad.Of((PlayerIndex)i).Tap(Pad.B);
             }
-            Assert.True(Peek(() => Game1.Instance.PlayerList.All(p => p == null)));
+            Assert.True(Host.Run(() => Game1.Instance.PlayerList.All(p => p == null)));
         }
 
         /// <summary>Moves a pad's Character Select cursor with the D-pad: row 4 is the fighters (column 0 Ki,
@@ -80,11 +66,11 @@ namespace AvatarRumble2.Tests
         {
             GameState_CharacterSelect cs = GameState_CharacterSelect.GetInstance();
             Pad pad = Pad.Of(who);
-            int y = Peek(() => GameFieldValue<List<int>>(cs, "itemSelectedY")[(int)who]);
+            int y = Host.Run(() => Field<List<int>>(cs, "itemSelectedY")[(int)who]);
             pad.Tap(y < row ? Pad.DPadDown : Pad.DPadUp, Math.Abs(row - y));
             if (row != 4)
                 return;
-            int x = Peek(() => GameFieldValue<List<int>>(cs, "itemSelectedX")[(int)who]);
+            int x = Host.Run(() => Field<List<int>>(cs, "itemSelectedX")[(int)who]);
             pad.Tap(x < column ? Pad.DPadRight : Pad.DPadLeft, Math.Abs(column - x));
         }
 
@@ -94,7 +80,7 @@ namespace AvatarRumble2.Tests
             PadKi.Tap(Pad.A);
             MoveCharacterSelectCursor(PlayerIndex.Two, 4, 1);
             PadSword.Tap(Pad.A);
-            Assert.True(Peek(() => Fighter(0) is Player_Avatar_Ki && Fighter(1) is Player_Avatar_Sword));
+            Assert.True(Host.Run(() => Fighter(0) is Player_Avatar_Ki && Fighter(1) is Player_Avatar_Sword));
         }
 
         /// <summary>From Character Select with Ki and Sword joined: A, the wheel to the arena, A; then waits until
@@ -103,15 +89,15 @@ namespace AvatarRumble2.Tests
         {
             PadKi.Tap(Pad.A);
             Host.WaitForState<GameState_LevelSelect>();
-            int turns = ((arena - Peek(() => GameState_LevelSelect.GetInstance().ItemSelected)) % 8 + 8) % 8;
+            int turns = ((arena - Host.Run(() => GameState_LevelSelect.GetInstance().ItemSelected)) % 8 + 8) % 8;
             if (turns <= 4)
                 PadKi.Tap(Pad.DPadRight, turns);
             else
                 PadKi.Tap(Pad.DPadLeft, 8 - turns);
-            Assert.Equal(arena, Peek(() => GameState_LevelSelect.GetInstance().ItemSelected));
+            Assert.Equal(arena, Host.Run(() => GameState_LevelSelect.GetInstance().ItemSelected));
             PadKi.Tap(Pad.A);
             Host.WaitForState<GameState_Playing>(60);
-            Assert.Equal(MatchArenaNames[arena], Peek(() => Game1.CurrentArena.GetType().Name));
+            Assert.Equal(MatchArenaNames[arena], Host.Run(() => Game1.CurrentArena.GetType().Name));
             Host.WaitUntil(() => PlayingState.CurrentMiniState == null, 10, "Get Ready to close");
             WaitUntilBothFightersStand();
         }
@@ -128,7 +114,7 @@ namespace AvatarRumble2.Tests
         private static void EnsureKiSwordMatch(int arena)
         {
             ReleaseFightPads();
-            bool running = Peek(() => Game1.Instance.CurrentState == PlayingState && Game1.Instance.FadeAlpha == 0 &&
+            bool running = Host.Run(() => Game1.Instance.CurrentState == PlayingState && Game1.Instance.FadeAlpha == 0 &&
                 PlayingState.CurrentMiniState == null && Game1.CurrentArena.GetType().Name == MatchArenaNames[arena] &&
                 Fighter(0) is Player_Avatar_Ki && Fighter(1) is Player_Avatar_Sword && Fighter(2) == null &&
                 Fighter(3) == null && Fighter(0).Lives > 1 && Fighter(1).Lives > 1 && Fighter(0).Alive &&
@@ -150,7 +136,7 @@ namespace AvatarRumble2.Tests
         private static void QuitMatchWithStartBack()
         {
             PadKi.Tap(Pad.Start);
-            Assert.IsType<MiniGameState_Pause>(Peek(() => PlayingState.CurrentMiniState));
+            Assert.IsType<MiniGameState_Pause>(Host.Run(() => PlayingState.CurrentMiniState));
             PadKi.Tap(Pad.Back);
             Host.WaitForState<GameState_CharacterSelect>();
         }
@@ -205,18 +191,18 @@ namespace AvatarRumble2.Tests
 
         private static float PadRumbleTimer(int pad)
         {
-            return GameFieldValue<RumbleInfo[]>(MIRIZORumbleEngine.GetInstance(), "rumbleInfoList")[pad].RumbleTimer;
+            return Field<RumbleInfo[]>(MIRIZORumbleEngine.GetInstance(), "rumbleInfoList")[pad].RumbleTimer;
         }
 
         /// <summary>Ki steps in just left of Sword (who faces left) and Sword jabs with pad 2's X. Returns Ki's X
         /// before the hit and pad 1's rumble timer in the frame Ki is hurt.</summary>
         private static (float kiX, float rumble) SwordJabsKi()
         {
-            PlaceFighter(0, Peek(() => Fighter(1).Center) + new Vector3(-4.5f, 1, 0));
+            PlaceFighter(0, Host.Run(() => Fighter(1).Center) + new Vector3(-4.5f, 1, 0));
             WaitUntilBothFightersStand();
-            int health = Peek(() => Fighter(0).Health);
-            float x = Peek(() => Fighter(0).Center.X);
-            Assert.Equal(0f, Peek(() => PadRumbleTimer(0)));
+            int health = Host.Run(() => Fighter(0).Health);
+            float x = Host.Run(() => Fighter(0).Center.X);
+            Assert.Equal(0f, Host.Run(() => PadRumbleTimer(0)));
             float rumble = 0;
             ActAndWatchEveryFrame(() => PadSword.Tap(Pad.X), () =>
             {
@@ -240,7 +226,7 @@ namespace AvatarRumble2.Tests
                 JoinKiAndSword();
                 for (int arena = 0; arena < 8; arena++)
                 {
-                    HashSet<Entity3D> before = Peek(() => new HashSet<Entity3D>(
+                    HashSet<Entity3D> before = Host.Run(() => new HashSet<Entity3D>(
                         MIRIZOEntityFactory.ActiveEntities.Where(e => !(e is Player))));
                     StartMatchFromCharacterSelect(arena);
                     Host.Run(() =>
@@ -273,16 +259,16 @@ namespace AvatarRumble2.Tests
         {
             StartKiSwordMatch(0);
 
-            Vector3 start = Peek(() => Fighter(0).Center);
+            Vector3 start = Host.Run(() => Fighter(0).Center);
             PadKi.Axis(Pad.LeftStickX, 0.6f);
             Host.WaitUntil(() => Fighter(0).Center.X > start.X + 1, 3, "Ki to walk right");
             PadKi.Axis(Pad.LeftStickX, -0.6f);
-            float right = Peek(() => Fighter(0).Center.X);
+            float right = Host.Run(() => Fighter(0).Center.X);
             Host.WaitUntil(() => Fighter(0).Center.X < right - 1, 3, "Ki to walk left");
             PadKi.Axis(Pad.LeftStickX, 0);
             WaitUntilBothFightersStand();
 
-            float ground = Peek(() => Fighter(0).Center.Y);
+            float ground = Host.Run(() => Fighter(0).Center.Y);
             PadKi.Tap(Pad.A);
             Host.WaitUntil(() => Fighter(0).Center.Y > ground + 2, 3, "Ki to jump");
             WaitUntilBothFightersStand();
@@ -300,13 +286,13 @@ namespace AvatarRumble2.Tests
             PadKi.Axis(Pad.LeftStickX, 0.6f);
             Host.WaitUntil(() => Fighter(0).Velocity.X > 0.2f, 3, "Ki to walk");
             PadKi.Tap(Pad.Start);
-            Assert.IsType<MiniGameState_Pause>(Peek(() => PlayingState.CurrentMiniState));
-            Vector3 paused = Peek(() => Fighter(0).Center);
+            Assert.IsType<MiniGameState_Pause>(Host.Run(() => PlayingState.CurrentMiniState));
+            Vector3 paused = Host.Run(() => Fighter(0).Center);
             Host.WaitFrames(20);
-            Assert.Equal(paused, Peek(() => Fighter(0).Center));
+            Assert.Equal(paused, Host.Run(() => Fighter(0).Center));
 
             PadKi.Tap(Pad.Start);
-            Assert.Null(Peek(() => PlayingState.CurrentMiniState));
+            Assert.Null(Host.Run(() => PlayingState.CurrentMiniState));
             Host.WaitUntil(() => Fighter(0).Center.X > paused.X + 1, 3, "Ki to walk on");
             PadKi.Axis(Pad.LeftStickX, 0);
 
@@ -317,7 +303,7 @@ namespace AvatarRumble2.Tests
         public void J10_LastOneStandingGetsKOThenMatchOverWithTheWinnerAndASecondMatchStartsCleanly()
         {
             GameState_CharacterSelect cs = GameState_CharacterSelect.GetInstance();
-            int livesOption = Peek(() => GameFieldValue<int>(cs, "optionLives"));
+            int livesOption = Host.Run(() => Field<int>(cs, "optionLives"));
             int maxLives = Game1.MAX_LIVES;
             Guide.SetTrialModeForTests(false);
             try
@@ -327,10 +313,10 @@ namespace AvatarRumble2.Tests
                 MoveCharacterSelectCursor(PlayerIndex.One, 0, 0);
                 PadKi.Tap(Pad.DPadLeft, livesOption);
                 Host.WaitFrames(2);
-                Assert.Equal(1, Peek(() => Game1.MAX_LIVES));
+                Assert.Equal(1, Host.Run(() => Game1.MAX_LIVES));
                 JoinKiAndSword();
                 StartMatchFromCharacterSelect(0);
-                Assert.Equal(1, Peek(() => Fighter(1).Lives));
+                Assert.Equal(1, Host.Run(() => Fighter(1).Lives));
 
                 // Sword runs off the right of the arena, past the blast line
                 long koFrame = 0, matchOverFrame = 0;
@@ -338,14 +324,14 @@ namespace AvatarRumble2.Tests
                 Host.WaitUntil(() => !Fighter(1).Alive && (koFrame = Host.Frame) > 0, 15,
                     "Sword to run past the blast line");
                 PadSword.Axis(Pad.LeftStickX, 0);
-                Assert.IsType<MiniGameState_KO>(Peek(() => PlayingState.CurrentMiniState));
+                Assert.IsType<MiniGameState_KO>(Host.Run(() => PlayingState.CurrentMiniState));
                 Host.WaitUntil(() => Game1.Instance.CurrentState is GameState_MatchOver &&
                     (matchOverFrame = Host.Frame) > 0, 10, "Match Over");
                 // K.O. shows for 2 s (125 updates of 16 ms), then the fade to Match Over (about 28)
                 Assert.InRange(matchOverFrame - koFrame, 120, 180);
                 Host.WaitForState<GameState_MatchOver>();
                 Host.WaitFrames(2);
-                Assert.True(Peek(() => Fighter(0).Transforms.Translation.Y > Fighter(1).Transforms.Translation.Y + 5),
+                Assert.True(Host.Run(() => Fighter(0).Transforms.Translation.Y > Fighter(1).Transforms.Translation.Y + 5),
                     "the winner, Ki, stands raised");
 
                 PadKi.Tap(Pad.A);
@@ -381,12 +367,12 @@ namespace AvatarRumble2.Tests
         {
             EnsureKiSwordMatch(0);
             SwordJabsKi();
-            int lives = Peek(() => Fighter(0).Lives);
+            int lives = Host.Run(() => Fighter(0).Lives);
             // past two blast lines at once (a corner): still one life and one point
-            PlaceFighter(0, new Vector3(Peek(() => Game1.CurrentArena.BlastLine_MinX) - 5, Peek(() => Game1.CurrentArena.BlastLine_MinY) - 5, 0));
+            PlaceFighter(0, new Vector3(Host.Run(() => Game1.CurrentArena.BlastLine_MinX) - 5, Host.Run(() => Game1.CurrentArena.BlastLine_MinY) - 5, 0));
             Host.WaitUntil(() => Fighter(0).Lives == lives - 1, 2, "Ki to lose a life");
-            Assert.Equal(1, Peek(() => Fighter(1).Score));
-            Assert.Equal(0, Peek(() => Fighter(0).Score));
+            Assert.Equal(1, Host.Run(() => Fighter(1).Score));
+            Assert.Equal(0, Host.Run(() => Fighter(0).Score));
 
             Host.WaitUntil(() => Fighter(0).Center.Z == 0 && Fighter(0).Health > 0, 5, "Ki to respawn");
             Host.Run(() =>
@@ -448,11 +434,11 @@ namespace AvatarRumble2.Tests
             {
                 EnsureKiSwordMatch(1);
                 // Plucky Space moves its spiked ball (a CollisionSphere_Hazard) to ballCenter1 each frame
-                Arena arena = Peek(() => Game1.CurrentArena);
+                Arena arena = Host.Run(() => Game1.CurrentArena);
                 FieldInfo ball = GameField(arena, "ballCenter1");
-                Vector3 parked = Peek(() => (Vector3)ball.GetValue(arena));
-                Vector3 ki = Peek(() => Fighter(0).Center);
-                int health = Peek(() => Fighter(0).Health);
+                Vector3 parked = Host.Run(() => (Vector3)ball.GetValue(arena));
+                Vector3 ki = Host.Run(() => Fighter(0).Center);
+                int health = Host.Run(() => Fighter(0).Health);
                 try
                 {
                     Host.Run(() => ball.SetValue(arena, ki + new Vector3(-6, -4, 0)));    // below left of Ki
@@ -462,7 +448,7 @@ namespace AvatarRumble2.Tests
                 {
                     Host.Run(() => ball.SetValue(arena, parked));
                 }
-                Assert.Equal(health - 20, Peek(() => Fighter(0).Health));
+                Assert.Equal(health - 20, Host.Run(() => Fighter(0).Health));
                 Host.WaitUntil(() => Fighter(0).Center.X > ki.X + 2 && Fighter(0).Center.Y > ki.Y + 2, 3,
                     "Ki to be knocked up and away from the ball");
             }

@@ -12,10 +12,16 @@ namespace AvatarRumble2.Tests
     {
         private static Pad One { get { return Pad.Of(PlayerIndex.One); } }
 
-        /// <summary>Reads a private field of the game's own classes.</summary>
+        /// <summary>A private field of the game, for the few things it keeps to itself (menu cursors, the lives
+        /// option, timers, where Plucky Space puts its spiked ball).</summary>
+        private static FieldInfo GameField(object owner, string name)
+        {
+            return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+        }
+
         private static T Field<T>(object owner, string name)
         {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+            return (T)GameField(owner, name).GetValue(owner);
         }
 
         private static void GoTo<T>(T state) where T : GameState
