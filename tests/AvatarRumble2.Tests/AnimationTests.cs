@@ -18,7 +18,7 @@ namespace AvatarRumble2.Tests
         public void R_FightersPlayTheirClipsTransitionAndSpheresFollowTheBones()
         {
             Pad ki = Pad.Of(PlayerIndex.One), white = Pad.Of(PlayerIndex.Two);
-            GoTo(GameState_CharacterSelect.GetInstance());
+            GoTo(GameState_CharacterSelect.GetInstance);
             Host.Run(() =>
             {
                 for (int i = 0; i < 4; i++)

@@ -24,10 +24,11 @@ namespace AvatarRumble2.Tests
             return (T)GameField(owner, name).GetValue(owner);
         }
 
-        private static void GoTo<T>(T state) where T : GameState
+        /// <summary>Once the game has started, changes to the state (made on the game's thread).</summary>
+        private static void GoTo<T>(System.Func<T> state) where T : GameState
         {
             Host.WaitUntil(() => System.Array.IndexOf(Host.StatesSeen, "GameState_MainMenu") >= 0, 120, "the start");
-            Host.Run(() => { if (!(Host.Game.CurrentState is T)) Host.Game.ChangeGameState(state); });
+            Host.Run(() => { if (!(Host.Game.CurrentState is T)) Host.Game.ChangeGameState(state()); });
             Host.WaitForState<T>();
         }
 
@@ -40,7 +41,7 @@ namespace AvatarRumble2.Tests
 
         private static void HighlightMainMenuItem(int item)
         {
-            GoTo(GameState_MainMenu.GetInstance());
+            GoTo(GameState_MainMenu.GetInstance);
             while (Host.Run(() => GameState_MainMenu.GetInstance().ItemSelected) > item)
                 One.Tap(Pad.DPadUp);
             while (Host.Run(() => GameState_MainMenu.GetInstance().ItemSelected) < item)
@@ -58,8 +59,8 @@ namespace AvatarRumble2.Tests
         [Fact]
         public void J02_MainMenuHighlightIsBoundedAndPurchaseFailsWithTheErrorBox()
         {
+            GoTo(GameState_MainMenu.GetInstance);
             GameState_MainMenu menu = GameState_MainMenu.GetInstance();
-            GoTo(menu);
 
             One.Tap(Pad.DPadDown, 7);
             Assert.Equal(5, Host.Run(() => menu.ItemSelected));
@@ -190,9 +191,9 @@ namespace AvatarRumble2.Tests
         [Fact]
         public void J07_LevelSelectTurnsTheWheelRefusesLockedArenasInTrialAndStartsAMatch()
         {
-            GameState_LevelSelect levelSelect = GameState_LevelSelect.GetInstance();
             if (!(Host.Game.CurrentState is GameState_LevelSelect))
                 J06_CharacterSelectJoinsLeavesAndNeedsTwoPlayers();
+            GameState_LevelSelect levelSelect = GameState_LevelSelect.GetInstance();
 
             while (Host.Run(() => levelSelect.ItemSelected) != 3)
                 One.Tap(Pad.DPadRight);
