@@ -1,6 +1,6 @@
 // Stand-in for the CustomAvatarAnimation library of XNA's "Custom Avatar Animation" sample
-// (CustomAvatarAnimationData, Keyframe, ExpressionKeyframe, CustomAvatarAnimationPlayer and the data's content
-// reader), which no package registry serves.
+// (CustomAvatarAnimationData, ExpressionKeyframe, CustomAvatarAnimationPlayer and the data's content
+// reader), which no package registry serves. Its bone keyframes are SkinnedModel.Keyframe.
 // Written from what this game calls: each avatar fighter loads its clips with Content.Load<CustomAvatarAnimationData>
 // (read by "CustomAvatarAnimation.CustomAvatarAnimationDataReader, AvatarRumble2", layout below) and plays them
 // through CustomAvatarAnimationPlayer as an IAvatarAnimation.
@@ -11,43 +11,10 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
+using Keyframe = SkinnedModel.Keyframe;
 
 namespace CustomAvatarAnimation
 {
-    #region Keyframe
-    /// <summary>
-    /// The transform of one avatar bone (0..70, relative to its bind pose) from a point in time of a clip on.
-    /// </summary>
-    public class Keyframe
-    {
-        private int bone;
-        private TimeSpan time;
-        private Matrix transform;
-
-        public Keyframe(int bone, TimeSpan time, Matrix transform)
-        {
-            this.bone = bone;
-            this.time = time;
-            this.transform = transform;
-        }
-
-        public int Bone
-        {
-            get { return bone; }
-        }
-
-        public TimeSpan Time
-        {
-            get { return time; }
-        }
-
-        public Matrix Transform
-        {
-            get { return transform; }
-        }
-    }
-    #endregion
-
     #region ExpressionKeyframe
     /// <summary>
     /// The avatar's face from a point in time of a clip on.

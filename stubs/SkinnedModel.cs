@@ -13,7 +13,8 @@ namespace SkinnedModel
 {
     #region Keyframe
     /// <summary>
-    /// The transform of one bone, relative to its parent, from a point in time of a clip on.
+    /// The transform of one bone (relative to its parent; in an avatar clip, to its bind pose) from a point in time
+    /// of a clip on. CustomAvatarAnimation's clips use it too.
     /// </summary>
     public class Keyframe
     {
