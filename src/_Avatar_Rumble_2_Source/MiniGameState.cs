@@ -99,7 +99,7 @@ namespace Avatar_Rumble_2
         #region Input Methods
         private void processInput()
         {
-            for (int i = 0; i <= (int)PlayerIndex.Three; i++)
+            for (int i = 0; i <= (int)PlayerIndex.Four; i++)
             {
                 previousGamePadStateList[i] = gamePadStateList[i];
                 gamePadStateList[i] = GamePad.GetState((PlayerIndex)i);

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using Avatar_Rumble_2;
 using Microsoft.Xna.Framework;
@@ -189,7 +190,7 @@ namespace AvatarRumble2.Tests
         }
 
         [Fact]
-        public void J07_LevelSelectTurnsTheWheelRefusesLockedArenasInTrialAndStartsAMatch()
+        public void J07_LevelSelectTurnsTheWheelRefusesLockedArenasInTrialAndStartsAFourFighterMatch()
         {
             if (!(Host.Game.CurrentState is GameState_LevelSelect))
                 J06_CharacterSelectJoinsLeavesAndNeedsTwoPlayers();
@@ -205,6 +206,18 @@ namespace AvatarRumble2.Tests
             Host.WaitForState<GameState_CharacterSelect>();
             // coming back puts every pad's cursor on the fighters again (pad three was left on the options)
             Assert.Equal(new[] { 4, 4, 4, 4 }, Field<System.Collections.Generic.List<int>>(GameState_CharacterSelect.GetInstance(), "itemSelectedY"));
+            // pads three and four join too; pad four moves its cursor, joins Hammer, leaves, and joins Fists
+            Pad three = Pad.Of(PlayerIndex.Three), four = Pad.Of(PlayerIndex.Four);
+            three.Tap(Pad.A);
+            four.Tap(Pad.DPadLeft, 3);
+            four.Tap(Pad.DPadRight, 2);
+            four.Tap(Pad.A);
+            Assert.IsType<Player_Avatar_Hammer>(Host.Game.PlayerList[3]);
+            four.Tap(Pad.B);
+            Assert.Null(Host.Game.PlayerList[3]);
+            four.Tap(Pad.DPadRight);
+            four.Tap(Pad.A);
+            Assert.IsType<Player_Avatar_Fists>(Host.Game.PlayerList[3]);
             One.Tap(Pad.A);
             Host.WaitForState<GameState_LevelSelect>();
 
@@ -215,6 +228,11 @@ namespace AvatarRumble2.Tests
             Assert.IsType<Arena_VoxelBattlefield>(Game1.CurrentArena);
 
             Host.WaitUntil(() => GameState_Playing.GetInstance().CurrentMiniState == null, 10, "get ready");
+            Host.WaitUntil(() => Host.Game.PlayerList.All(p => p != null && p.Alive), 10, "four fighters");
+            four.Tap(Pad.Start); // pad four pauses and resumes
+            Assert.IsType<MiniGameState_Pause>(Host.Run(() => GameState_Playing.GetInstance().CurrentMiniState));
+            four.Tap(Pad.Start);
+            Assert.Null(Host.Run(() => GameState_Playing.GetInstance().CurrentMiniState));
             One.Tap(Pad.Start);
             One.Tap(Pad.Back);
             Host.WaitForState<GameState_CharacterSelect>();
