@@ -423,6 +423,13 @@ namespace AvatarRumble2.Tests
                 Assert.True(Fighter(0).OnGround);
                 Assert.InRange(Fighter(0).MinY, 36.5f, 37.5f);
             });
+
+            // a fighter a little in front of the floor's middle on Z is still pushed up, not far out along Z
+            PlaceFighter(0, new Vector3(0, 3, -1));
+            Host.WaitUntil(() => Fighter(0).OnGround && Math.Abs(Fighter(0).MinY) < 0.5f, 3,
+                "Ki, off the floor's middle on Z, to be pushed up onto the floor");
+            Assert.Equal(-1f, Host.Run(() => Fighter(0).Center.Z));
+            PlaceFighter(0, new Vector3(0, 7.5f, 0));
         }
 
         [Fact]

@@ -297,7 +297,7 @@ namespace Avatar_Rumble_2
                 else
                     distance = other.MaxZ - MinZ;
 
-                if (distance < newdistance)
+                if (Math.Abs(distance) < Math.Abs(newdistance))
                 {                    
                     newdistance = distance;
                     helperVector.X = 0;
