@@ -14,7 +14,3 @@ namespace Avatar_Rumble_2.BRALEZA
 namespace Avatar_Rumble_2.Util
 {
 }
-
-namespace AvatarCustomAnimation
-{
-}
