@@ -209,7 +209,7 @@ namespace Avatar_Rumble_2
                     Matrix.CreateTranslation(new Vector3(0, 0, -1.05f)) *
                     Matrix.CreateRotationX(MathHelper.ToRadians(90.0f)) *
                     Matrix.CreateScale(THUMBSTICK_THRESSHOLD_ATTACK) *
-                    bonesWorldSpace[(int)PlayerBones.AttackLeft],
+                    bonesWorldSpace[(int)AvatarBone.PropLeft],
                     hammerTexture);
             }
 
@@ -470,7 +470,4 @@ namespace Avatar_Rumble_2
         }
         #endregion
     }
-
-    // Avatar bone indices (as CollisionSphere numbers them) that props are drawn on; AttackLeft is PropLeft
-    public enum PlayerBones { AttackLeft = 41 }
 }

@@ -297,7 +297,7 @@ namespace Avatar_Rumble_2{
 
 				MIRIZO3DRenderHelper.DrawSRLModel_RimLight(
 						swordModel,
-						Microsoft.Xna.Framework.Matrix.CreateTranslation(new Microsoft.Xna.Framework.Vector3(0f,0f,-1.05f))*Microsoft.Xna.Framework.Matrix.CreateRotationX(Microsoft.Xna.Framework.MathHelper.ToRadians(90))*Microsoft.Xna.Framework.Matrix.CreateScale(THUMBSTICK_THRESSHOLD_ATTACK)*bonesWorldSpace[41],
+						Microsoft.Xna.Framework.Matrix.CreateTranslation(new Microsoft.Xna.Framework.Vector3(0f,0f,-1.05f))*Microsoft.Xna.Framework.Matrix.CreateRotationX(Microsoft.Xna.Framework.MathHelper.ToRadians(90))*Microsoft.Xna.Framework.Matrix.CreateScale(THUMBSTICK_THRESSHOLD_ATTACK)*bonesWorldSpace[(int)Microsoft.Xna.Framework.GamerServices.AvatarBone.PropLeft],
 						swordTexture
 					);
 

@@ -1,5 +1,5 @@
 // Stand-in for the Xbox 360 avatar types of Microsoft.Xna.Framework.GamerServices (XNA 4.0): AvatarDescription,
-// AvatarRenderer, AvatarAnimation, AvatarExpression and IAvatarAnimation, which MonoGame does not have.
+// AvatarRenderer, AvatarBone, AvatarAnimation, AvatarExpression and IAvatarAnimation, which MonoGame does not have.
 // The avatar renderer is not rebuilt: Draw draws nothing. The skeleton keeps XNA's 71 bones, with the bone
 // indices of XNA's AvatarBone (Root 0, BackLower 1, HipLeft 2, ... SpecialRight 49), parents listed before
 // their children and a bind pose of plain offsets (a figure standing on y = 0 with its head bone at y = 1.43,
@@ -84,6 +84,11 @@ namespace Microsoft.Xna.Framework.GamerServices
     public enum AvatarRendererState
     {
         Ready,
+    }
+
+    public enum AvatarBone
+    {
+        PropLeft = 41,
     }
 
     public class AvatarRenderer : IDisposable
