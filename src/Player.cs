@@ -267,7 +267,7 @@ namespace Avatar_Rumble_2 {
         #region animation
 
         protected override void updateTransforms() {
-            transforms = Matrix.CreateScale(THUMBSTICK_THRESSHOLD_ATTACK) *
+            transforms = Matrix.CreateScale(0.1f) *
                 Matrix.CreateRotationY(this.RotationY) *
                     Matrix.CreateTranslation(new Vector3(center.X, MinY, center.Z));
         }
@@ -534,7 +534,7 @@ namespace Avatar_Rumble_2 {
                 v = Vector3.Transform(v, Matrix.CreateRotationZ(MathHelper.ToRadians(Game1.RandomNumber.Next(-8, 8))));
                 MIRIZOParticleEngine3D.GetInstance().MakeParticle(this.Center, 30 + Game1.RandomNumber.Next(-10, 10) * 0.1f,
                         v * (Game1.RandomNumber.Next(40, 60) * 0.1f),
-                        Game1.RandomNumber.Next(120, 240), Player.HURT_CONTROL, 0f, MathHelper.ToRadians(Game1.RandomNumber.Next(0, 360)),
+                        Game1.RandomNumber.Next(120, 240), 0.4f, 0f, MathHelper.ToRadians(Game1.RandomNumber.Next(0, 360)),
                         MathHelper.ToRadians(3), 1f, Game1.RandomNumber.Next(0, 2), 0);
             }
 
@@ -958,7 +958,7 @@ namespace Avatar_Rumble_2 {
                 }
                 else {
                     // make him fast fall a little faster (once mid air) (makes everything feel more responsive imo)
-                    if (this.velocity.Y < THUMBSTICK_THRESSHOLD_ATTACK && this.velocity.Y > -MAX_FALL_SPEED && this.fallThroughTimer <= 0) this.velocity.Y = -MAX_FALL_SPEED;
+                    if (this.velocity.Y < 0.1f && this.velocity.Y > -MAX_FALL_SPEED && this.fallThroughTimer <= 0) this.velocity.Y = -MAX_FALL_SPEED;
 
                 }
             }

@@ -102,7 +102,7 @@ namespace Avatar_Rumble_2
                 Color healthBarColour = Color.White;
                 if (this.Health >= Game1.MAX_HEALTH * 0.7f)
                     healthBarColour = new Color(13, 212, 53);
-                else if (this.Health >= Game1.MAX_HEALTH * THUMBSTICK_THRESSHOLD_WALK)
+                else if (this.Health >= Game1.MAX_HEALTH * 0.3f)
                     healthBarColour = new Color(211, 212, 13);
                 else
                     healthBarColour = new Color(212, 53, 13);

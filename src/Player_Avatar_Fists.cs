@@ -453,7 +453,7 @@ namespace Avatar_Rumble_2 {
             base.attack_Dash();
             this.velocity.X *= 1.5f;
 
-            AddAttack(2.5f, new Vector3(0, 2, 0) * 0.01f, "ToeLeft", 6, 8, 3, THUMBSTICK_THRESSHOLD_RUN, //knockback 
+            AddAttack(2.5f, new Vector3(0, 2, 0) * 0.01f, "ToeLeft", 6, 8, 3, 0.8f, //knockback 
                 new Vector2(0.6f, 1.00f), 1, "Dash1", AttackSphereType.Normal);
             AddAttack(3f, new Vector3(0, 2, 0) * 0.01f, "ToeRight", 18, 8, 3, //knockback 
                 1.10f, new Vector2(1f, 1.00f), 2, "Dash2", AttackSphereType.Normal);
@@ -468,7 +468,7 @@ namespace Avatar_Rumble_2 {
                 this.velocity.X = -0.75f;
 
             AddAttack(3f, new Vector3(0, 2, 0) * 0.01f, "ToeRight", 2, 9, 7, //knockback 
-                1.20f, new Vector2(1f, THUMBSTICK_THRESSHOLD_RUN), 1, "FTilt", AttackSphereType.Normal);
+                1.20f, new Vector2(1f, 0.8f), 1, "FTilt", AttackSphereType.Normal);
         }
 
         protected override void attack_DTilt() {
@@ -487,9 +487,9 @@ namespace Avatar_Rumble_2 {
             base.attack_UTilt();
 
             AddAttack(4.5f, new Vector3(0, 0, 0) * 0.01f, "Root", 3, 9, 4, //knockback 
-                1.00f, new Vector2(THUMBSTICK_THRESSHOLD_ATTACK, 1f), 1, "UTilt", AttackSphereType.Normal);
+                1.00f, new Vector2(0.1f, 1f), 1, "UTilt", AttackSphereType.Normal);
             AddAttack(3f, new Vector3(0, 2, 0) * 0.01f, "SpecialLeft", 3, 9, 6, //knockback 
-                1.35f, new Vector2(THUMBSTICK_THRESSHOLD_ATTACK, 1f), 1, "UTilt", AttackSphereType.Normal);
+                1.35f, new Vector2(0.1f, 1f), 1, "UTilt", AttackSphereType.Normal);
         }
 
         protected override void attack_FSmash() {
@@ -514,17 +514,17 @@ namespace Avatar_Rumble_2 {
         protected override void attack_USmash() {
             base.attack_USmash();
 
-            AddAttack(3f, new Vector3(0, 2, 0) * 0.01f, "Root", 22, 10, 10, 1.3f, new Vector2(THUMBSTICK_THRESSHOLD_RUN, 1), 2, "USmash", AttackSphereType.Normal);
+            AddAttack(3f, new Vector3(0, 2, 0) * 0.01f, "Root", 22, 10, 10, 1.3f, new Vector2(0.8f, 1), 2, "USmash", AttackSphereType.Normal);
             AddAttack(3f, new Vector3(0, 2, 0) * 0.01f, "SpecialLeft", 22, 10, 14, 1.85f, new Vector2(0.4f, 1), 5, "USmash", AttackSphereType.Normal);
         }
 
         protected override void attack_NAir() {
             base.attack_NAir();
 
-            AddAttack(3.5f, new Vector3(0, 2, 0) * 0.01f, "Neck", 3, 4, 1, THUMBSTICK_THRESSHOLD_RUN, new Vector2(0.25f, 0.5f), 0, "NAir1", AttackSphereType.Normal);
-            AddAttack(3.5f, new Vector3(0, 2, 0) * 0.01f, "Neck", 10, 4, 1, THUMBSTICK_THRESSHOLD_RUN, new Vector2(-0.25f, 0.5f), 0, "NAir2", AttackSphereType.Normal);
-            AddAttack(3.5f, new Vector3(0, 2, 0) * 0.01f, "Neck", 17, 4, 2, THUMBSTICK_THRESSHOLD_RUN, new Vector2(0.25f, 0.5f), 0, "NAir3", AttackSphereType.Normal);
-            AddAttack(3.5f, new Vector3(0, 2, 0) * 0.01f, "Neck", 24, 4, 2, THUMBSTICK_THRESSHOLD_RUN, new Vector2(-0.25f, 0.5f), 0, "NAir4", AttackSphereType.Normal);
+            AddAttack(3.5f, new Vector3(0, 2, 0) * 0.01f, "Neck", 3, 4, 1, 0.8f, new Vector2(0.25f, 0.5f), 0, "NAir1", AttackSphereType.Normal);
+            AddAttack(3.5f, new Vector3(0, 2, 0) * 0.01f, "Neck", 10, 4, 1, 0.8f, new Vector2(-0.25f, 0.5f), 0, "NAir2", AttackSphereType.Normal);
+            AddAttack(3.5f, new Vector3(0, 2, 0) * 0.01f, "Neck", 17, 4, 2, 0.8f, new Vector2(0.25f, 0.5f), 0, "NAir3", AttackSphereType.Normal);
+            AddAttack(3.5f, new Vector3(0, 2, 0) * 0.01f, "Neck", 24, 4, 2, 0.8f, new Vector2(-0.25f, 0.5f), 0, "NAir4", AttackSphereType.Normal);
 
             AddAttack(3.25f, new Vector3(0, -15, 0) * 0.01f, "Root", 3, 4, 1, 0.9f, new Vector2(0.5f, 0.75f), 0, "NAir1", AttackSphereType.Normal);
             AddAttack(3.25f, new Vector3(0, -15, 0) * 0.01f, "Root", 10, 4, 2, 0.9f, new Vector2(-0.5f, 0.75f), 0, "NAir2", AttackSphereType.Normal);
@@ -552,7 +552,7 @@ namespace Avatar_Rumble_2 {
         protected override void attack_BAir() {
             base.attack_BAir();
 
-            AddAttack(3f, new Vector3(0, 2, 0) * 0.01f, "ToeLeft", 8, 10, 9, 2f, new Vector2(-1f, THUMBSTICK_THRESSHOLD_RUN), 4, "BAir", AttackSphereType.Normal);
+            AddAttack(3f, new Vector3(0, 2, 0) * 0.01f, "ToeLeft", 8, 10, 9, 2f, new Vector2(-1f, 0.8f), 4, "BAir", AttackSphereType.Normal);
         }
 
         protected override void attack_UAir() {

@@ -208,7 +208,7 @@ namespace Avatar_Rumble_2
                     hammerModel,
                     Matrix.CreateTranslation(new Vector3(0, 0, -1.05f)) *
                     Matrix.CreateRotationX(MathHelper.ToRadians(90.0f)) *
-                    Matrix.CreateScale(THUMBSTICK_THRESSHOLD_ATTACK) *
+                    Matrix.CreateScale(0.1f) *
                     bonesWorldSpace[(int)AvatarBone.PropLeft],
                     hammerTexture);
             }
@@ -346,8 +346,8 @@ namespace Avatar_Rumble_2
             base.attack_UTilt();
             AddAttack(4.0f, new Vector3(0, 2, 0) * .01f, "Root", 14, 5, 5, 1.0f, new Vector2(0.2f, 3f), 1, "UTilt", AttackSphereType.Normal);
             //------Hammer------
-            addHandleAttack(14, 8, 9, 1.5f, new Vector2(THUMBSTICK_THRESSHOLD_ATTACK, 1.0f), 1, "UTilt");
-            addHeadAttack(14, 8, 12, 2.25f, new Vector2(THUMBSTICK_THRESSHOLD_ATTACK, 1.0f), 4, "UTilt");
+            addHandleAttack(14, 8, 9, 1.5f, new Vector2(0.1f, 1.0f), 1, "UTilt");
+            addHeadAttack(14, 8, 12, 2.25f, new Vector2(0.1f, 1.0f), 4, "UTilt");
         }
 
         /// <summary>
@@ -367,8 +367,8 @@ namespace Avatar_Rumble_2
         protected override void attack_DSmash()
         {
             base.attack_DSmash();
-            addHandleAttack(19, 5, 7, 1f, new Vector2(1.0f, THUMBSTICK_THRESSHOLD_RUN), 1, "DSmash1"); //Handle 1
-            addHeadAttack(19, 5, 12, 1.7f, new Vector2(1.0f, THUMBSTICK_THRESSHOLD_RUN), 3, "DSmash1");
+            addHandleAttack(19, 5, 7, 1f, new Vector2(1.0f, 0.8f), 1, "DSmash1"); //Handle 1
+            addHeadAttack(19, 5, 12, 1.7f, new Vector2(1.0f, 0.8f), 3, "DSmash1");
             addHandleAttack(25, 4, 5, 1.4f, new Vector2(-1.0f, 1f), 1, "DSmash2"); //Handle 2
             addHeadAttack(25, 4, 16, 2.1f, new Vector2(-1.0f, 1f), 3, "DSmash2");
             addHandleAttack(33, 5, 7, 1.75f, new Vector2(1.0f, 0.5f), 1, "DSmash2"); //Handle 3
@@ -393,7 +393,7 @@ namespace Avatar_Rumble_2
         {
             //Movement
             base.attack_NAir();
-            AddDelayedAction(5, null, new Vector2(0, THUMBSTICK_THRESSHOLD_WALK));
+            AddDelayedAction(5, null, new Vector2(0, 0.3f));
             AddDelayedAction(18, null, new Vector2(0, 0.45f));
             AddDelayedAction(38, null, new Vector2(0, 0.60f));
             //------Hammer------

@@ -387,8 +387,8 @@ namespace Avatar_Rumble_2
                 "ElbowLeft",
                 startFrame,
                 lifeSpanInFrames,
-                (int)(baseDamage * THUMBSTICK_THRESSHOLD_RUN),
-                knockback * THUMBSTICK_THRESSHOLD_RUN,
+                (int)(baseDamage * 0.8f),
+                knockback * 0.8f,
                 launchVector,
                 hitLagInFrames,
                 attackID, AttackSphereType.Normal
@@ -429,8 +429,8 @@ namespace Avatar_Rumble_2
                 "ElbowLeft",
                 startFrame,
                 lifeSpanInFrames,
-                (int)(baseDamage * THUMBSTICK_THRESSHOLD_RUN),
-                knockback * THUMBSTICK_THRESSHOLD_RUN,
+                (int)(baseDamage * 0.8f),
+                knockback * 0.8f,
                 launchVector,
                 hitLagInFrames,
                 attackID, AttackSphereType.Normal
@@ -471,8 +471,8 @@ namespace Avatar_Rumble_2
                 "ElbowRight",
                 startFrame,
                 lifeSpanInFrames,
-                (int)(baseDamage * THUMBSTICK_THRESSHOLD_RUN),
-                knockback * THUMBSTICK_THRESSHOLD_RUN,
+                (int)(baseDamage * 0.8f),
+                knockback * 0.8f,
                 launchVector,
                 hitLagInFrames,
                 attackID, AttackSphereType.Normal
@@ -513,8 +513,8 @@ namespace Avatar_Rumble_2
                 "ElbowRight",
                 startFrame,
                 lifeSpanInFrames,
-                (int)(baseDamage * THUMBSTICK_THRESSHOLD_RUN),
-                knockback * THUMBSTICK_THRESSHOLD_RUN,
+                (int)(baseDamage * 0.8f),
+                knockback * 0.8f,
                 launchVector,
                 hitLagInFrames,
                 attackID, AttackSphereType.Normal
@@ -583,7 +583,7 @@ namespace Avatar_Rumble_2
                 8,
                 2,
                 0.6f,
-                new Vector2(1, THUMBSTICK_THRESSHOLD_RUN),
+                new Vector2(1, 0.8f),
                 0,
                 "JabTwo"
                 );
@@ -657,7 +657,7 @@ namespace Avatar_Rumble_2
                 4,
                 4,
                 1.4f,
-                new Vector2(THUMBSTICK_THRESSHOLD_RUN, 1),
+                new Vector2(0.8f, 1),
                 2,
                 "FTilt2"
                 );
@@ -686,7 +686,7 @@ namespace Avatar_Rumble_2
                 3,
                 3,
                 1,
-                THUMBSTICK_THRESSHOLD_WALK,
+                0.3f,
                 new Vector2(0.25f, 1),
                 1,
                 "UTilt1"
@@ -706,7 +706,7 @@ namespace Avatar_Rumble_2
                 11,
                 3,
                 2,
-                THUMBSTICK_THRESSHOLD_RUN,
+                0.8f,
                 new Vector2(0.25f, 1),
                 1,
                 "UTilt3"
@@ -805,7 +805,7 @@ namespace Avatar_Rumble_2
                 8,
                 10,
                 1.5f,
-                new Vector2(1, THUMBSTICK_THRESSHOLD_RUN),
+                new Vector2(1, 0.8f),
                 2,
                 "NAir"
                 );
@@ -815,7 +815,7 @@ namespace Avatar_Rumble_2
                 8,
                 10,
                 1.5f,
-                new Vector2(-1, THUMBSTICK_THRESSHOLD_RUN),
+                new Vector2(-1, 0.8f),
                 2,
                 "NAir"
                 );

@@ -297,7 +297,7 @@ namespace Avatar_Rumble_2{
 
 				MIRIZO3DRenderHelper.DrawSRLModel_RimLight(
 						swordModel,
-						Microsoft.Xna.Framework.Matrix.CreateTranslation(new Microsoft.Xna.Framework.Vector3(0f,0f,-1.05f))*Microsoft.Xna.Framework.Matrix.CreateRotationX(Microsoft.Xna.Framework.MathHelper.ToRadians(90))*Microsoft.Xna.Framework.Matrix.CreateScale(THUMBSTICK_THRESSHOLD_ATTACK)*bonesWorldSpace[(int)Microsoft.Xna.Framework.GamerServices.AvatarBone.PropLeft],
+						Microsoft.Xna.Framework.Matrix.CreateTranslation(new Microsoft.Xna.Framework.Vector3(0f,0f,-1.05f))*Microsoft.Xna.Framework.Matrix.CreateRotationX(Microsoft.Xna.Framework.MathHelper.ToRadians(90))*Microsoft.Xna.Framework.Matrix.CreateScale(0.1f)*bonesWorldSpace[(int)Microsoft.Xna.Framework.GamerServices.AvatarBone.PropLeft],
 						swordTexture
 					);
 
@@ -404,7 +404,7 @@ namespace Avatar_Rumble_2{
 		{
 			base.attack_UTilt();
 			
-			addSwordAttack(1, 3, 9, 1.4f, new Microsoft.Xna.Framework.Vector2(THUMBSTICK_THRESSHOLD_ATTACK,1f), 1, "UTilt");
+			addSwordAttack(1, 3, 9, 1.4f, new Microsoft.Xna.Framework.Vector2(0.1f,1f), 1, "UTilt");
 
 		}
 
@@ -427,7 +427,7 @@ namespace Avatar_Rumble_2{
 			base.attack_DSmash();
 
 			addSwordAttack(5, 5, 13, 1.9f, new Microsoft.Xna.Framework.Vector2(-1f,1f), 2, "DSmash1");
-			addSwordAttack(17, 5, 17, 3f, new Microsoft.Xna.Framework.Vector2(1f,THUMBSTICK_THRESSHOLD_RUN), 4, "DSmash2");
+			addSwordAttack(17, 5, 17, 3f, new Microsoft.Xna.Framework.Vector2(1f,0.8f), 4, "DSmash2");
 		}
 
 		protected override void attack_USmash()
@@ -445,7 +445,7 @@ namespace Avatar_Rumble_2{
 		{
 			base.attack_NAir();
 			
-			addSwordAttack(2, 7, 8, 1.25f, new Microsoft.Xna.Framework.Vector2(1f,THUMBSTICK_THRESSHOLD_WALK), 0, "NAir");
+			addSwordAttack(2, 7, 8, 1.25f, new Microsoft.Xna.Framework.Vector2(1f,0.3f), 0, "NAir");
 
 		}
 
@@ -453,7 +453,7 @@ namespace Avatar_Rumble_2{
 		{
 			base.attack_FAir();
 
-			addSwordAttack(1, 3, 11, 1.7f, new Microsoft.Xna.Framework.Vector2(THUMBSTICK_THRESSHOLD_RUN,1f), 1, "FAir");
+			addSwordAttack(1, 3, 11, 1.7f, new Microsoft.Xna.Framework.Vector2(0.8f,1f), 1, "FAir");
 
 		}
 

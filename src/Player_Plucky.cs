@@ -48,10 +48,10 @@ namespace Avatar_Rumble_2
             sphereCollection_Player.Add(new CollisionSphere_Player(0.75f, new Vector3(16.0f, 0.0f, 0.0f), "ShoulderRight", this));
             sphereCollection_Player.Add(new CollisionSphere_Player(0.75f, new Vector3(10.0f, 0.0f, 0.0f), "ElbowLeft", this));
             sphereCollection_Player.Add(new CollisionSphere_Player(0.75f, new Vector3(10.0f, 0.0f, 0.0f), "ElbowRight", this));
-            sphereCollection_Player.Add(new CollisionSphere_Player(THUMBSTICK_THRESSHOLD_RUN, new Vector3(4.0f, 0.0f, 0.0f), "HipLeft", this));
-            sphereCollection_Player.Add(new CollisionSphere_Player(THUMBSTICK_THRESSHOLD_RUN, new Vector3(4.0f, 0.0f, 0.0f), "HipRight", this));
-            sphereCollection_Player.Add(new CollisionSphere_Player(THUMBSTICK_THRESSHOLD_RUN, new Vector3(2.0f, 0.0f, 0.0f), "KneeLeft", this));
-            sphereCollection_Player.Add(new CollisionSphere_Player(THUMBSTICK_THRESSHOLD_RUN, new Vector3(2.0f, 0.0f, 0.0f), "KneeRight", this));
+            sphereCollection_Player.Add(new CollisionSphere_Player(0.8f, new Vector3(4.0f, 0.0f, 0.0f), "HipLeft", this));
+            sphereCollection_Player.Add(new CollisionSphere_Player(0.8f, new Vector3(4.0f, 0.0f, 0.0f), "HipRight", this));
+            sphereCollection_Player.Add(new CollisionSphere_Player(0.8f, new Vector3(2.0f, 0.0f, 0.0f), "KneeLeft", this));
+            sphereCollection_Player.Add(new CollisionSphere_Player(0.8f, new Vector3(2.0f, 0.0f, 0.0f), "KneeRight", this));
             sphereCollection_Player.Add(new CollisionSphere_Player(1.0f, new Vector3(16.0f, 0.0f, 0.0f), "KneeLeft", this));
             sphereCollection_Player.Add(new CollisionSphere_Player(1.0f, new Vector3(16.0f, 0.0f, 0.0f), "KneeRight", this));
 
