@@ -152,7 +152,7 @@ namespace Avatar_Rumble_2
             // Embers
             emberTimer += gameTime.ElapsedGameTime.Milliseconds;
 
-            if (emberTimer >= 125)
+            if (emberTimer >= (1000 / EMBERS_PER_SECOND))
             {
                 emberTimer = 0;
 

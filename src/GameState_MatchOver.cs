@@ -106,12 +106,12 @@ namespace Avatar_Rumble_2
                     continue;
 
                 Vector3 posToDrawAt = menuPositions[x];
-                int animationIndex = 33;//no power animation
+                int animationIndex = (int)Player.AnimationType.Defeat;//no power animation
 
                 if (x == winningPlayer)
                 {
                     posToDrawAt.Y = WINNER_RAISE_HEIGHT;
-                    animationIndex = 32;//power animation
+                    animationIndex = (int)Player.AnimationType.Victory;//power animation
                 }
 
                 Game1.Instance.PlayerList[x].MenuUpdate(Matrix.CreateRotationY(MathHelper.ToRadians(30))

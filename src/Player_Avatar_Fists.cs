@@ -75,15 +75,15 @@ namespace Avatar_Rumble_2 {
 
             customAnimations = new IAvatarAnimation[34];
 
-            bonesWorldSpace = new System.Collections.Generic.List<Matrix>(71);
-            for (int i = 0; i < 71; i++)
+            bonesWorldSpace = new System.Collections.Generic.List<Matrix>(AvatarRenderer.BoneCount);
+            for (int i = 0; i < AvatarRenderer.BoneCount; i++)
                 bonesWorldSpace.Add(Matrix.Identity);
 
             CustomAvatarAnimation.CustomAvatarAnimationData loadedData;
             #region Control flow
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Idle");
 
-            customAnimations[0] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Idle] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -92,7 +92,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Walk");
 
-            customAnimations[1] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Walk] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -101,7 +101,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Run");
 
-            customAnimations[2] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Run] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -110,7 +110,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Jump");
 
-            customAnimations[3] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Jump] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -119,7 +119,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/MidAir");
 
-            customAnimations[4] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.MidAir] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -128,7 +128,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/PreFall");
 
-            customAnimations[5] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.PreFall] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -137,7 +137,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Fall");
 
-            customAnimations[6] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Fall] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -146,7 +146,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/FallHelpless");
 
-            customAnimations[7] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.FallHelpless] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -155,7 +155,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Land");
 
-            customAnimations[8] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Land] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -164,7 +164,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/HurtOne");
 
-            customAnimations[9] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Hurt1] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -173,7 +173,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/HurtTwo");
 
-            customAnimations[10] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Hurt2] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -182,7 +182,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Flying");
 
-            customAnimations[11] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Flying] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -191,7 +191,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Tumble");
 
-            customAnimations[12] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Tumble] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -201,7 +201,7 @@ namespace Avatar_Rumble_2 {
             #region Standard attacks
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/JabOne");
 
-            customAnimations[13] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_Jab] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -210,7 +210,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/JabTwo");
 
-            customAnimations[14] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_Jab2] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -219,7 +219,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/JabThree");
 
-            customAnimations[15] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_Jab3] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -228,7 +228,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/DashA");
 
-            customAnimations[16] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_Dash] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -237,7 +237,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/FTilt");
 
-            customAnimations[17] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_FTilt] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -246,7 +246,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/FSmash");
 
-            customAnimations[18] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_FSmash] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -255,7 +255,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/UTilt");
 
-            customAnimations[19] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_UTilt] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -264,7 +264,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/USmash");
 
-            customAnimations[20] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_USmash] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -273,7 +273,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/DTilt");
 
-            customAnimations[21] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_DTilt] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -282,7 +282,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/DSmash");
 
-            customAnimations[22] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_DSmash] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -291,7 +291,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/NAir");
 
-            customAnimations[23] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_NAir] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -300,7 +300,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/FAir");
 
-            customAnimations[24] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_FAir] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -309,7 +309,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/UAir");
 
-            customAnimations[25] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_UAir] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -318,7 +318,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/DAir");
 
-            customAnimations[26] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_DAir] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -327,7 +327,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/BAir");
 
-            customAnimations[27] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Attack_BAir] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -337,7 +337,7 @@ namespace Avatar_Rumble_2 {
             #region Dodges
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/GroundDodge");
 
-            customAnimations[28] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.GroundDodge] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -346,7 +346,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/AirDodge");
 
-            customAnimations[29] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.AirDodge] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -356,7 +356,7 @@ namespace Avatar_Rumble_2 {
             #region Idle Animations
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Bored");
 
-            customAnimations[30] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Bored] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -365,7 +365,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Taunt");
 
-            customAnimations[31] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Taunt] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -375,7 +375,7 @@ namespace Avatar_Rumble_2 {
             #region Victory Animations
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Victory");
 
-            customAnimations[32] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Victory] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,
@@ -384,7 +384,7 @@ namespace Avatar_Rumble_2 {
 
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Defeat");
 
-            customAnimations[33] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
+            customAnimations[(int)AnimationType.Defeat] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
                 loadedData.Name,
                 loadedData.Length,
                 loadedData.Keyframes,

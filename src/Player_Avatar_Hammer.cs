@@ -104,9 +104,9 @@ namespace Avatar_Rumble_2
         protected override void loadAnimationContent()
         {
             customAnimations = new IAvatarAnimation[34];
-            bonesWorldSpace = new List<Matrix>(71);
+            bonesWorldSpace = new List<Matrix>(AvatarRenderer.BoneCount);
 
-            for (int x = 0; x < 71; x++)
+            for (int x = 0; x < AvatarRenderer.BoneCount; x++)
                 bonesWorldSpace.Add(Matrix.Identity);
 
             CustomAvatarAnimationData tempCustomAnimData;

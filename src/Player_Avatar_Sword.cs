@@ -97,8 +97,8 @@ namespace Avatar_Rumble_2{
 
 			//Create a rest position for each bone.
 			//The bones count is assumed to be the same, regardless of gender/size
-			bonesWorldSpace = new System.Collections.Generic.List<Microsoft.Xna.Framework.Matrix>(71);
-			for (int i = 0; i < 71 ; i++)
+			bonesWorldSpace = new System.Collections.Generic.List<Microsoft.Xna.Framework.Matrix>(Microsoft.Xna.Framework.GamerServices.AvatarRenderer.BoneCount);
+			for (int i = 0; i < Microsoft.Xna.Framework.GamerServices.AvatarRenderer.BoneCount ; i++)
 				bonesWorldSpace.Add(Microsoft.Xna.Framework.Matrix.Identity);
 
 			CustomAvatarAnimation.CustomAvatarAnimationData newAnimationData;
