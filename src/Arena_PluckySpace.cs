@@ -130,7 +130,7 @@ namespace Avatar_Rumble_2
 
 		public override void Update(GameTime gameTime)
 		{
-			skyboxRotation += MathHelper.ToRadians((float)0.025);
+			skyboxRotation += MathHelper.ToRadians(0.025f);
 			if (Game1.HAZARDS_ON)
 			{
 				// countdown
@@ -178,8 +178,8 @@ namespace Avatar_Rumble_2
 				}
 
 				// ball 1
-				ball1RotY += MathHelper.ToRadians((float) 0.5);
-				ball1RotZ += MathHelper.ToRadians((float) 0.15);
+				ball1RotY += MathHelper.ToRadians(0.5f);
+				ball1RotZ += MathHelper.ToRadians(0.15f);
 
 				ballCenter1 += ballVelocity1;
 				if (ballCenter1.Z > 12)
@@ -198,8 +198,8 @@ namespace Avatar_Rumble_2
 				spikedBall1.Teleport(ballCenter1);
 
 				// ball 2
-				ball2RotY += MathHelper.ToRadians((float)0.5);
-				ball2RotZ += MathHelper.ToRadians((float)0.15);
+				ball2RotY += MathHelper.ToRadians(0.5f);
+				ball2RotZ += MathHelper.ToRadians(0.15f);
 
 				ballCenter2 += ballVelocity2;
 				if (ballCenter2.Z > 12)

@@ -97,8 +97,8 @@ namespace Avatar_Rumble_2
                         furthestBottom = item.Y;
                 }
 
-                float distanceX = (float)Math.Abs(furthestRight - furthestLeft);
-                float distanceY = (float)Math.Abs(furthestBottom - furthestTop);
+                float distanceX = Math.Abs(furthestRight - furthestLeft);
+                float distanceY = Math.Abs(furthestBottom - furthestTop);
                 distanceY *= 1.50f;
 
                 // Compute desired center

@@ -106,9 +106,9 @@ namespace Avatar_Rumble_2
             }
 
             center = Offset;
-            int boneIndex = skinningData.BoneIndices[(string)BoneName];
-            BoundingSphere result = new BoundingSphere((Vector3)center, (float)Radius);
-            result = result.Transform((Matrix)worldTransforms[boneIndex]);
+            int boneIndex = skinningData.BoneIndices[BoneName];
+            BoundingSphere result = new BoundingSphere(center, Radius);
+            result = result.Transform(worldTransforms[boneIndex]);
             center = result.Center;
         }
 
@@ -146,14 +146,14 @@ namespace Avatar_Rumble_2
                 default: boneIndex = 0; break;
             }
 
-            BoundingSphere result = new BoundingSphere((Vector3)center, (float)Radius);
-            result = result.Transform((Matrix)worldTransforms[boneIndex]);
+            BoundingSphere result = new BoundingSphere(center, Radius);
+            result = result.Transform(worldTransforms[boneIndex]);
             center = result.Center;
         }
 
         public virtual void Draw()
         {
-            MIRIZO3DRenderHelper.DrawCollisionModel(Game1.SphereModel, Center, new Vector3((float)Radius), DebugColor);
+            MIRIZO3DRenderHelper.DrawCollisionModel(Game1.SphereModel, Center, new Vector3(Radius), DebugColor);
         }
 
         public virtual bool CollidesWith(CollisionSphere other)

@@ -301,7 +301,7 @@ namespace Avatar_Rumble_2
             energyBallRadiusJitter = MathHelper.Lerp(-0.5f, 0.5f, (float)Game1.RandomNumber.NextDouble());
 
             // particle effects
-            particleEffectTimer += (int)gameTime.ElapsedGameTime.Milliseconds;
+            particleEffectTimer += gameTime.ElapsedGameTime.Milliseconds;
             if (particleEffectTimer >= 1000 / PARTICLES_PER_SEC)
             {
                 particleEffectTimer = 0;
@@ -968,7 +968,7 @@ namespace Avatar_Rumble_2
         public override void MenuUpdate(Matrix nonScaledTransforms, Camera3D camera, int animation, GameTime gameTime)
         {
             // particle effects
-            particleEffectTimer += (int)gameTime.ElapsedGameTime.Milliseconds;
+            particleEffectTimer += gameTime.ElapsedGameTime.Milliseconds;
             if (particleEffectTimer >= 1000 / PARTICLES_PER_SEC)
             {
                 particleEffectTimer = 0;
