@@ -271,7 +271,7 @@ namespace Avatar_Rumble_2
                                List<Matrix> boneToUpdate)
         {
             IList<Matrix> bindPose = renderer.BindPose;
-            IList<Matrix> inverseBindPose = boneTransforms;
+            IList<Matrix> animationPose = boneTransforms;
             IList<Int32> skeletonHierarchy = renderer.ParentBones;
 
             for (int i = 0; i < AvatarRenderer.BoneCount; ++i)
@@ -280,7 +280,7 @@ namespace Avatar_Rumble_2
                                                ? boneToUpdate[skeletonHierarchy[i]]
                                                : renderer.World;
 
-                boneToUpdate[i] = Matrix.Multiply(Matrix.Multiply(inverseBindPose[i], bindPose[i]), parentbone);
+                boneToUpdate[i] = Matrix.Multiply(Matrix.Multiply(animationPose[i], bindPose[i]), parentbone);
             }
         }
 

@@ -80,7 +80,7 @@ namespace Avatar_Rumble_2 {
                 bonesWorldSpace.Add(Matrix.Identity);
 
             CustomAvatarAnimation.CustomAvatarAnimationData loadedData;
-            #region Control flow
+            #region Movement
             loadedData = Game1.Instance.ContentDynamic.Load<CustomAvatarAnimation.CustomAvatarAnimationData>("Players/Avatar_Fists/Idle");
 
             customAnimations[(int)AnimationType.Idle] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(
