@@ -140,7 +140,7 @@ namespace AvatarRumble2.Tests
     }
 
     /// <summary>
-    /// A gamepad for the game: an SDL virtual game controller (../shared/NOTES.md), which MonoGame's GamePad sees as
+    /// A gamepad for the game: an SDL virtual game controller, which MonoGame's GamePad sees as
     /// the next PlayerIndex. Buttons follow SDL's game controller order.
     /// </summary>
     public sealed class Pad

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace AvatarRumble2.Tests
 {
-    /// <summary>The jobs of ../shared/JOBS.md, each run as a player runs it, on the one Game1 of the run.</summary>
+    /// <summary>The game's jobs, each run as a player runs it, on the one Game1 of the run.</summary>
     public partial class GameTests
     {
         private static GameHost Host { get { return GameHost.Instance; } }

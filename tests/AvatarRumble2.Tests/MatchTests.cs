@@ -11,8 +11,8 @@ using Xunit;
 namespace AvatarRumble2.Tests
 {
     /// <summary>
-    /// Jobs 8 (match), 9 (pause) and 10 (KO and match over) of ../shared/JOBS.md, and the rules the match rests on
-    /// (J11_R_*: they must run before the exit test J99, so they cannot be named R_*). Each test reaches its match
+    /// Jobs 8 (match), 9 (pause) and 10 (KO and match over), and the rules the match rests on
+    /// (J11_R_*: they run after the jobs' own tests and before the exit test Z_*). Each test reaches its match
     /// from wherever the game is, as a player does: Character Select, pad 1 joins Ki, pad 2 joins Sword, A opens
     /// Level Select, the wheel is turned with the pad and A starts the match.
     /// </summary>
