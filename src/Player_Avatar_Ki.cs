@@ -551,7 +551,7 @@ namespace Avatar_Rumble_2
                         this.attack_JabTwo();
 
                     else
-                        this.attack_JabOne();
+                        this.attack_JabThree();
                 }
             }
 

@@ -331,7 +331,7 @@ namespace Avatar_Rumble_2{
 					if (currentAnimation == AnimationType.Attack_Jab)
 						attack_JabTwo();
 					else
-						attack_JabOne();
+						attack_JabThree();
 				}
 			}
 			else

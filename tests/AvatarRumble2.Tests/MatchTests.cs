@@ -276,6 +276,18 @@ namespace AvatarRumble2.Tests
             var hit = SwordJabsKi();
             Assert.True(hit.rumble > 0, "pad 1 rumbles when Ki is hit");
             Host.WaitUntil(() => Fighter(0).Center.X < hit.kiX - 1, 3, "Ki to be knocked back, away from Sword");
+
+            // X pressed again in each jab's combo window: the first, second and third jab
+            Host.WaitUntil(() => AnimationOf(Fighter(0)) == Player.AnimationType.Idle, 10, "Ki standing");
+            foreach (Player.AnimationType jab in new[] { Player.AnimationType.Attack_Jab, Player.AnimationType.Attack_Jab2 })
+            {
+                PadKi.Tap(Pad.X);
+                Assert.Equal(jab, Host.Run(() => AnimationOf(Fighter(0))));
+                Host.WaitUntil(() => Field<IAvatarAnimation[]>(Fighter(0), "customAnimations")[(int)jab]
+                    .CurrentPosition.TotalMilliseconds > 150, 3, "Ki's jab in its combo window");
+            }
+            PadKi.Tap(Pad.X);
+            Assert.Equal(Player.AnimationType.Attack_Jab3, Host.Run(() => AnimationOf(Fighter(0))));
         }
 
         [Fact]
