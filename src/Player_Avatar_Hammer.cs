@@ -371,8 +371,8 @@ namespace Avatar_Rumble_2
             addHeadAttack(19, 5, 12, 1.7f, new Vector2(1.0f, 0.8f), 3, "DSmash1");
             addHandleAttack(25, 4, 5, 1.4f, new Vector2(-1.0f, 1f), 1, "DSmash2"); //Handle 2
             addHeadAttack(25, 4, 16, 2.1f, new Vector2(-1.0f, 1f), 3, "DSmash2");
-            addHandleAttack(33, 5, 7, 1.75f, new Vector2(1.0f, 0.5f), 1, "DSmash2"); //Handle 3
-            addHeadAttack(33, 5, 12, 2.75f, new Vector2(1.0f, 0.5f), 5, "DSmash2");
+            addHandleAttack(33, 5, 7, 1.75f, new Vector2(1.0f, 0.5f), 1, "DSmash3"); //Handle 3
+            addHeadAttack(33, 5, 12, 2.75f, new Vector2(1.0f, 0.5f), 5, "DSmash3");
         }
 
         /// <summary>
