@@ -155,8 +155,8 @@ namespace Avatar_Rumble_2
             
             if (gamer != null)
             {
-                System.IO.Stream iconStream = gamer.GetProfile().GetGamerPicture();
-                avatarIcon = Texture2D.FromStream(Game1.Instance.GraphicsDevice, iconStream);
+                using (System.IO.Stream iconStream = gamer.GetProfile().GetGamerPicture())
+                    avatarIcon = Texture2D.FromStream(Game1.Instance.GraphicsDevice, iconStream);
            
             }
             else avatarIcon = null;
