@@ -54,7 +54,7 @@ namespace Avatar_Rumble_2
                 {
                     pos_ho.Y += 30;
                     if (pos_ho.Y >= 159)
-                        pos_ho.Y = 150;
+                        pos_ho.Y = 159;
                 }
 
                 if (pos_hum.X > 419)

@@ -18,6 +18,8 @@ namespace AvatarRumble2.Tests
             string[] seen = Host.StatesSeen;
             Assert.Equal(new[] { "GameState_Splash", "GameState_Loading", "GameState_MainMenu" }, seen.Take(3).ToArray());
             Assert.Equal("Music_Menu", Host.Run(() => MIRIZOAudioEngine.GetInstance().CurrentMusic));
+            // the splash's top logo slid in to the line of the logo beside it
+            Assert.Equal(159f, Host.Run(() => Field<Vector2>(GameState_Splash.GetInstance(), "pos_ho").Y));
         }
     }
 }
